@@ -112,10 +112,8 @@ namespace AlgoritmoDijkstraWPF
         /// </summary>
         private void GeneraMatrice()
         {
-            string[] righe = MatriceAd.Split('\n');
+            string[] righe = MatriceAd.TrimEnd().Split('\n');
             int N = righe[0].Split(' ').Length;
-            // A trailing newline at the end of the file adds an empty row, so the row count
-            // becomes N+1 and the file is rejected.
             if (righe.Length != N)
             {
                 lbl_errore.Content = "Errore: la matrice non è quadrata!";
