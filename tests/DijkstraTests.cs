@@ -7,18 +7,6 @@ namespace AlgoritmoDijkstraWPF.Tests
         const int INF = int.MaxValue;
 
         /// <summary>
-        /// Prepara il grafo come fa <c>GeneraMatrice</c>: il nodo 0 con costo 0, gli altri a infinito.
-        /// </summary>
-        static Dijkstra.Nodo[] Grafo(int N)
-        {
-            Dijkstra.Nodo[] grafo = new Dijkstra.Nodo[N];
-            grafo[0] = new Dijkstra.Nodo(0, 0, null);
-            for (int i = 1; i < N; i++)
-                grafo[i] = new Dijkstra.Nodo(i, INF, null);
-            return grafo;
-        }
-
-        /// <summary>
         /// Il nodo 1 si raggiunge più a buon mercato passando per il nodo 2; il nodo 3 non ha archi.
         /// </summary>
         [Fact]
@@ -31,7 +19,11 @@ namespace AlgoritmoDijkstraWPF.Tests
                 { 1,   2,   0,   INF },
                 { INF, INF, INF, 0 },
             };
-            Dijkstra.Nodo[] grafo = Grafo(4);
+            // Come in GeneraMatrice: il nodo 0 con costo 0, gli altri a infinito.
+            Dijkstra.Nodo[] grafo = new Dijkstra.Nodo[4];
+            grafo[0] = new Dijkstra.Nodo(0, 0, null);
+            for (int i = 1; i < 4; i++)
+                grafo[i] = new Dijkstra.Nodo(i, INF, null);
 
             Dijkstra.Risolvi(matrice, grafo, 4);
 
