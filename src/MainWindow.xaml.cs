@@ -122,14 +122,23 @@ namespace AlgoritmoDijkstraWPF
 
 
             int[,] matrice = new int[N, N];
-            for (int i = 0; i < N; i++)
+            try
             {
-                string[] valori = righe[i].Split(' ');
-                for (int j = 0; j < N; j++)
+                for (int i = 0; i < N; i++)
                 {
-                    // -1 è \infty
-                    matrice[i, j] = Convert.ToInt32(valori[j]) == -1 ? int.MaxValue : Convert.ToInt32(valori[j]);
+                    string[] valori = righe[i].Split(' ');
+                    for (int j = 0; j < N; j++)
+                    {
+                        // -1 è \infty
+                        matrice[i, j] = Convert.ToInt32(valori[j]) == -1 ? int.MaxValue : Convert.ToInt32(valori[j]);
+                    }
                 }
+            }
+            catch (Exception ex)
+            {
+                // Valore non numerico, spazi doppi o riga più corta della prima
+                lbl_errore.Content = ex.Message;
+                return;
             }
 
             Dijkstra.Nodo[] grafo = new Dijkstra.Nodo[N];
@@ -182,7 +191,8 @@ namespace AlgoritmoDijkstraWPF
         {
             (int Width, int Height) DimensioniImg = default;
             const int DimensioniTarget = 800;
-            const string PathnameSVG = "tmp.svg";
+            // Un file temporaneo per ogni scaricamento, così due scaricamenti insieme non si sovrascrivono
+            string PathnameSVG = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".svg");
             // The path is relative to the working directory. The counter and Unix seconds keep the
             // file names distinct.
             string PathnamePNG = string.Format("../../../../output-grafi/grafo{0}-{1}.png",
