@@ -175,7 +175,7 @@ namespace AlgoritmoDijkstraWPF
 
             // Runs in the background so the download does not block the UI. ScaricaImmagine
             // reports its own errors through the Dispatcher.
-            Task task = Task.Factory.StartNew(() => ScaricaImmagine(URL));
+            Task.Factory.StartNew(() => ScaricaImmagine(URL));
         }
 
         /// <summary>
